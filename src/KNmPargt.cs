@@ -69,8 +69,12 @@ namespace KNmPargtBD {
             g_valueA = valueA;
             g_valueB = valueB;
             // This replaces the channel that every other method uses. Any call made after this
-            // goes to the new channel.
+            // goes to the new channel; the old one, which may be dropped, is then aborted.
+            IKNmPargtWCF anterior = com;
             com =  new ServiceWrapper<IKNmPargtWCF>(valueA, valueB).Channel;
+            if (anterior != null) {
+                ((IClientChannel)anterior).Abort();
+            }
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace KNmPargtBD.Tests {
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using System.Threading;
@@ -156,8 +157,11 @@ namespace KNmPargtBD.Tests {
                 string error;
                 int errors, recs;
                 cliente.AS_ApplyUpdates("dspReconecta", "paquete", 0, out errors, ref ownerData);
+                FieldInfo com = typeof(KNmPargt).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+                ICommunicationObject dropped = (ICommunicationObject)com.GetValue(cliente);
                 Thread.Sleep(3500);
                 Assert.Equal("paquete", cliente.AS_GetRecords("dspReconecta", -1, out recs, 0, "", ref parametros, ref ownerData));
+                Assert.Equal(CommunicationState.Closed, dropped.State);
                 Thread.Sleep(3500);
                 Assert.Equal(0, cliente.EjecutarSQL(new object[] { "SELECT 3" }, out dataOut, out error));
                 Assert.Equal(new object[] { "SELECT 3" }, (object[])dataOut);
