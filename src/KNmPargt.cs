@@ -190,7 +190,7 @@ namespace KNmPargtBD {
 
             try
             {
-                return (object)com.AS_DataRequest(ProviderName, aData);
+                return com.AS_DataRequest(ProviderName, aData);
             }
             catch (FaultException ex) {
                 throw new COMException(ex.Message);
@@ -199,7 +199,7 @@ namespace KNmPargtBD {
                 // Only a communication error is retried here. A timeout is reported to the caller
                 // with the inactivity message.
                 InicializaServer();
-                return (object)com.AS_DataRequest(ProviderName, aData);
+                return com.AS_DataRequest(ProviderName, aData);
             }
             catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
@@ -212,14 +212,14 @@ namespace KNmPargtBD {
         public object AS_GetProviderNames() {
             try
             {
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (FaultException ex) {
                 throw new COMException(ex.Message);
             }
             catch (CommunicationException) {
                 InicializaServer();
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
@@ -232,14 +232,14 @@ namespace KNmPargtBD {
         public object AS_GetParams(string ProviderName, ref object OwnerData) {
             try
             {
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex) {
                 throw new COMException(ex.Message);
             }
             catch (CommunicationException) {
                 InicializaServer();
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
@@ -252,7 +252,7 @@ namespace KNmPargtBD {
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData) {
             try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
 
             }
             catch (FaultException ex) {
@@ -260,7 +260,7 @@ namespace KNmPargtBD {
             }
             catch (CommunicationException) {
                 InicializaServer();
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
