@@ -427,8 +427,7 @@ namespace KNmPargtBD {
             try {
                 // pDataIN must be an object[]. A wrong type is reported through the general catch.
                 object[] dIn = (object[])pDataIN;
-                int resultado = com.GenerarRMT(dIn);
-                return resultado;
+                return com.GenerarRMT(dIn);
             }
             catch (FaultException ex) {
                 throw new COMException(ex.Message);
